@@ -87,6 +87,7 @@ public class AudioController : MonoBehaviour
 
     public void MusicPlay()
     {
+        sound.Play();
     }
 
     public void ButtonClick()
