@@ -116,12 +116,6 @@ public static class Program
     static void BuildHome()
     {
         scene = "Home";
-        GameObject audioObject = Make("AudioController");
-        AudioController audio = audioObject.AddComponent<AudioController>();
-        audio.sound = audioObject.AddComponent<AudioSource>();
-        audio.sound.clip = new AudioClip { name = "music" };
-        string[] clips = { "click", "win", "one star", "two stars", "three stars", "coin", "game over" };
-        audio.listAudioClip = clips.Select(c => new AudioClip { name = c }).ToArray();
         Make("LeaderboardController").AddComponent<LeaderboardController>();
         Make("DataSetting").AddComponent<DataSetting>();
         Make("NativeShare").AddComponent<NativeShare>();
@@ -166,6 +160,13 @@ public static class Program
         MakeButton("Share", buttons, home.ShareClick);
         MakeButton("More", buttons, home.MoregameClick);
         MakeButton("Leaderboard", buttons, home.LBClick);
+        // Made last, so its Start comes after HomeController's, as the engine's order may have it.
+        GameObject audioObject = Make("AudioController");
+        AudioController audio = audioObject.AddComponent<AudioController>();
+        audio.sound = audioObject.AddComponent<AudioSource>();
+        audio.sound.clip = new AudioClip { name = "music" };
+        string[] clips = { "click", "win", "one star", "two stars", "three stars", "coin", "game over" };
+        audio.listAudioClip = clips.Select(c => new AudioClip { name = c }).ToArray();
     }
 
     static void BuildGame()

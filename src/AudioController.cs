@@ -22,10 +22,10 @@ public class AudioController : MonoBehaviour
         get { return instance; }
     }
 
-    void Start()
+    void Awake()
     {
-        // The first instance survives scene loads; later copies destroy themselves in Start, and
-        // Instance stays null until that first Start has run.
+        // The first instance survives scene loads; later copies destroy themselves in Awake, which
+        // runs before any Start in the scene, so Instance is set when HomeController starts.
         if (instance == null)
         {
             instance = this;

@@ -5,6 +5,7 @@ using UnityEngine;
 public class SwitchController : MonoBehaviour
 {
     public GameObject laze;
+    private bool sinking;
     // Start is called before the first frame update
     void Start()
     {
@@ -18,12 +19,13 @@ public class SwitchController : MonoBehaviour
     }
 
     /// <summary>
-    /// A ball touching the switch hides laze, then the switch sinks 0.5 units over five 0.02 s
-    /// steps and disables itself.
+    /// The first ball touching the switch hides laze, then the switch sinks 0.5 units over five
+    /// 0.02 s steps and disables itself.
     /// </summary>
     private void OnCollisionEnter2D(Collision2D other) {
-        if(other.gameObject.CompareTag("Ball"))
+        if(other.gameObject.CompareTag("Ball") && !sinking)
         {
+            sinking = true;
             laze.SetActive(false);
             StartCoroutine(DisableMe());
         }

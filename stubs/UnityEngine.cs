@@ -141,7 +141,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool started;
+        internal List<string> called = new List<string>();
 
         /// <summary>
         /// Runs the routine at once up to its first yield; the frame loop resumes it.
@@ -180,8 +180,9 @@ namespace UnityEngine
 
     /// <summary>
     /// The engine's player loop: frames of 1/60 s of simulated time, with no real waiting. Each
-    /// frame starts the behaviours that are active and not started yet, in creation order, then
-    /// resumes the coroutines and Invokes whose time has come, then applies a scene load.
+    /// frame wakes, then starts, the behaviours that are active and not yet woken or started, in
+    /// creation order, then resumes the coroutines and Invokes whose time has come, then applies a
+    /// scene load.
     /// </summary>
     public static class Engine
     {
@@ -204,14 +205,17 @@ namespace UnityEngine
         static void Frame()
         {
             frame++;
-            foreach (GameObject g in GameObject.all.ToList())
+            foreach (string message in new[] { "Awake", "Start" })
             {
-                foreach (MonoBehaviour behaviour in g.components.OfType<MonoBehaviour>().ToList())
+                foreach (GameObject g in GameObject.all.ToList())
                 {
-                    if (!behaviour.started && !g.destroyed && g.activeInHierarchy)
+                    foreach (MonoBehaviour behaviour in g.components.OfType<MonoBehaviour>().ToList())
                     {
-                        behaviour.started = true;
-                        behaviour.Call("Start", null);
+                        if (!behaviour.called.Contains(message) && !g.destroyed && g.activeInHierarchy)
+                        {
+                            behaviour.called.Add(message);
+                            behaviour.Call(message, null);
+                        }
                     }
                 }
             }

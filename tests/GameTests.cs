@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,6 +39,9 @@ public class GameTests
     [Fact]
     public void HomeStartBindsSavedMuteAndKeepsOneAudioController()
     {
+        // As at the game's first start: no AudioController kept from an earlier Home.
+        Object.Destroy(AudioController.Instance?.gameObject);
+        typeof(AudioController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         PlayerPrefs.SetInt("Mute", 1);
         Program.Main(new string[0]);
         AssertSound(true);
