@@ -61,7 +61,7 @@ public class GameController : MonoBehaviour
 
     private void CheckScreen()
     {
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
         if (ratio > 0.73f)
         {
             levelsPanel.transform.localScale -= new Vector3(0.2f, 0.2f, 0.2f);

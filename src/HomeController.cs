@@ -33,7 +33,7 @@ public class HomeController : MonoBehaviour
 
     private void CheckScreen()
     {
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
         if (ratio > 0.73f)
         {
             buttons.transform.localScale -= new Vector3(0.1f, 0.1f, 0.1f);
