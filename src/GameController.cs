@@ -239,23 +239,23 @@ public class GameController : MonoBehaviour
     IEnumerator ScaleObject(GameObject obj)
     {
         Vector3 originScale = obj.transform.localScale;
-        float tmp = 0.02f;
+        float step = 0.02f;
         if (obj.gameObject.name.Contains("Star"))
         {
-            tmp += 0.02f;
+            step += 0.02f;
         }
 
         for (int i = 0; i < 5; i++)
         {
             yield return new WaitForSeconds(0.01f);
-            obj.transform.localScale = originScale + new Vector3(tmp, tmp, tmp);
+            obj.transform.localScale = originScale + new Vector3(step, step, step);
             originScale = obj.transform.localScale;
         }
 
         for (int i = 0; i < 5; i++)
         {
             yield return new WaitForSeconds(0.01f);
-            obj.transform.localScale = originScale + new Vector3(-tmp, -tmp, -tmp);
+            obj.transform.localScale = originScale + new Vector3(-step, -step, -step);
             originScale = obj.transform.localScale;
         }
     }

@@ -46,11 +46,11 @@ public class LevelManager : MonoBehaviour
         {
             if (child.gameObject.name.Contains("LevelBoard"))
             {
-                foreach (Transform child2 in child)
+                foreach (Transform cell in child)
                 {
                     // Cell order follows the hierarchy, so the n-th button found becomes level n.
                     // More buttons than entries would overrun the array.
-                    buttonLevelList[cnt] = child2.gameObject;
+                    buttonLevelList[cnt] = cell.gameObject;
                     cnt++;
                 }
             }
