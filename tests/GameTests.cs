@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job: each starts the game as example/ does, from fresh saved values, and plays the
-/// events a player and the physics would.
+/// Each test starts the game as example/ does, from fresh saved values, and plays the events a
+/// player and the physics would.
 /// </summary>
 public class GameTests
 {
